@@ -11,7 +11,7 @@ namespace TimeSeriesComparatorLib
     {
         #region DATA FIELDS
 
-        private StringBuilder sb;
+        private StringBuilder sb = new StringBuilder();
         #endregion Data fields
 
         #region PROPERTIES
