@@ -422,11 +422,11 @@ namespace TimeSeriesComparatorLib
             IDfsTemporalAxis axis;
             if (obs.dfsFile.FileInfo.TimeAxis.TimeAxisType == TimeAxisType.CalendarEquidistant)
             {
-                axis = dfsFactory.CreateTemporalEqCalendarAxis(obs.dfsFile.FileInfo.TimeAxis.TimeUnit, timeStart, 0, obs.dfsFile.FileInfo.TimeAxis.TimeStepInSeconds());
+                axis = dfsFactory.CreateTemporalEqCalendarAxis(obs.dfsFile.FileInfo.TimeAxis.TimeUnit, t[0], 0, obs.dfsFile.FileInfo.TimeAxis.TimeStepInSeconds());
             }
             else
             {
-                axis = dfsFactory.CreateTemporalNonEqCalendarAxis(obs.dfsFile.FileInfo.TimeAxis.TimeUnit, timeStart);
+                axis = dfsFactory.CreateTemporalNonEqCalendarAxis(obs.dfsFile.FileInfo.TimeAxis.TimeUnit, t[0]);
             }
 
             builder.SetTemporalAxis(axis);
