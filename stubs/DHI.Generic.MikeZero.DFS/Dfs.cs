@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DHI.Generic.MikeZero;
-
 namespace DHI.Generic.MikeZero.DFS
 {
     #region ENUMS

@@ -11,8 +11,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 
-using DHI.Generic.MikeZero;
-
 namespace DHI.Generic.MikeZero.DFS
 {
     /// <summary>
