@@ -46,6 +46,12 @@ namespace TimeSeriesComparatorLib.Tests
             narrowed.SetTimeInterval(start.AddHours(2), start.AddHours(3));
             narrowed.Synchronize();
             Assert.Equal(new[] { start.AddHours(2), start.AddHours(3) }, narrowed.GetSynchronizedTime());
+
+            // An interval wider than the simulation keeps to the instants that the simulation surrounds
+            TimeSeriesComparator widened = Compare(Dfs0Files.Observed, Dfs0Files.Simulated);
+            widened.SetTimeInterval(start, start.AddHours(5));
+            widened.Synchronize();
+            Assert.Equal(comparator.GetSynchronizedTime(), widened.GetSynchronizedTime());
         }
 
         [Fact]

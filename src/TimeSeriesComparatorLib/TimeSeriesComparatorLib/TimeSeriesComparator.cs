@@ -226,13 +226,14 @@ namespace TimeSeriesComparatorLib
 
         /// <summary>
         /// Set the starting and ending time used for the computation of the performance measures
+        /// (kept inside the simulated period, where the simulation can be interpolated)
         /// </summary>
         /// <param name="atimeStart">Starting time</param>
         /// <param name="atimeEnd">Ending time</param>
         public void SetTimeInterval(DateTime atimeStart, DateTime atimeEnd)
         {
-            timeStart = atimeStart;
-            timeEnd = atimeEnd;
+            timeStart = (atimeStart >= simStartTime) ? atimeStart : simStartTime;
+            timeEnd = (atimeEnd >= simEndTime) ? simEndTime : atimeEnd;
         }
 
         /// <summary>
