@@ -414,8 +414,8 @@ namespace TimeSeriesComparatorLib
             DfsFactory dfsFactory = new DfsFactory();
             string rootKey = DHI.DHIfl.DHIRegistry.GetRootKey();
             string[] stringArray = rootKey.Split(new char[] { '\\' });
-            int firstDrawingWorkspaceID = int.Parse(stringArray[stringArray.Length - 1]);
-            DfsBuilder builder = DfsBuilder.Create(title, "MIKE", firstDrawingWorkspaceID);
+            int appVersion = int.Parse(stringArray[stringArray.Length - 1]);
+            DfsBuilder builder = DfsBuilder.Create(title, "MIKE", appVersion);
 
             builder.SetDataType(0);
             builder.SetGeographicalProjection(dfsFactory.CreateProjectionUndefined());
