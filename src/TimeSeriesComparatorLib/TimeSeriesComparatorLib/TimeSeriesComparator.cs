@@ -274,19 +274,19 @@ namespace TimeSeriesComparatorLib
                     else
                     {
                         double a, b, c;
-                        double avgTime0, avgTime1, tObs;
+                        double simTime0, simTime1, tObs;
                         double y0, y1;
 
-                        avgTime0 = sim.time[j - 1].ToOADate();
-                        avgTime1 = sim.time[j].ToOADate();
+                        simTime0 = sim.time[j - 1].ToOADate();
+                        simTime1 = sim.time[j].ToOADate();
                         tObs = obs.time[i].ToOADate();
 
                         y0 = sim.data[j - 1];
                         y1 = sim.data[j];
 
                         // Line through the 2 simulated values surrounding the obs. time instant
-                        b = (y1 - y0) / (avgTime1 - avgTime0);
-                        a = 0.5 * (y0 + y1 - b * (avgTime0 + avgTime1));
+                        b = (y1 - y0) / (simTime1 - simTime0);
+                        a = 0.5 * (y0 + y1 - b * (simTime0 + simTime1));
                         c = b * tObs + a;
 
                         t.Add(obs.time[i]);
@@ -462,11 +462,11 @@ namespace TimeSeriesComparatorLib
             // write values to file
             for (int i = 0; i < x.Count; i++)
             {
-                double currentTimeInSeconds1 = (t[i] - t[0]).TotalSeconds;
+                double currentTimeInSeconds = (t[i] - t[0]).TotalSeconds;
 
-                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds1, new float[] { (float)x[i] });
-                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds1, new float[] { (float)y[i] });
-                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds1, new float[] { (float)d[i] });
+                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds, new float[] { (float)x[i] });
+                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds, new float[] { (float)y[i] });
+                dfsFile.WriteItemTimeStepNext(currentTimeInSeconds, new float[] { (float)d[i] });
 
             }
 
