@@ -27,7 +27,7 @@ namespace TimeSeriesComparatorLib
         public IDfsFile dfsFile { get; private set; }
 
         /// <summary>
-        /// Provides an access to dfs2 file header
+        /// Provides an access to dfs0 file header
         /// </summary>
         public IDfsFileInfo header { get; private set; }
 
